@@ -13,11 +13,11 @@ public class HumanCreator : MonoBehaviour
 
 	public void CreateCharacter()
 	{
-		int randomHead = Random.Range(0, headSprites.Count - 1);
+		int randomHead = Random.Range(0, headSprites.Count);
 		Debug.Log(randomHead);
 
 		headTarget.sprite = headSprites[randomHead];
-		shirtTarget.sprite = shirtSprites[Random.Range(0, shirtSprites.Count - 1)];
-		bottomTarget.sprite = bottomSprites[Random.Range(0, bottomSprites.Count - 1)];
+		shirtTarget.sprite = shirtSprites[Random.Range(0, shirtSprites.Count)];
+		bottomTarget.sprite = bottomSprites[Random.Range(0, bottomSprites.Count)];
 	}
 }

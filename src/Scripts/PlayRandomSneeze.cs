@@ -25,7 +25,7 @@ public class PlayRandomSneeze : MonoBehaviour
 			source.Stop();
 		}
 
-		var random = Random.Range(0, clips.Length - 1);
+		var random = Random.Range(0, clips.Length);
 
 		if(lastRandom == random)
 		{
@@ -40,7 +40,7 @@ public class PlayRandomSneeze : MonoBehaviour
 
 		lastRandom= random;
 
-		source.clip = clips[Random.Range(0, clips.Length - 1)];
+		source.clip = clips[random];
 		source.Play();
 
 	}
@@ -51,10 +51,10 @@ public class PlayRandomSneeze : MonoBehaviour
 
 		if(hit)
 		{
-			reaction = hitClip[Random.Range(0, hitClip.Length - 1)];
+			reaction = hitClip[Random.Range(0, hitClip.Length)];
 		} else
 		{
-			reaction = avoidClip[Random.Range(0, avoidClip.Length - 1)];
+			reaction = avoidClip[Random.Range(0, avoidClip.Length)];
 		}
 
 		reactionSource.clip = reaction;
