@@ -47,10 +47,7 @@ public static class Program
 				if (help.helpToggle.interactable)
 					help.helpToggle.isOn = !help.helpToggle.isOn;
 				break;
-			case "click":
-				Input.Press();
-				Wait(1 / 60f);
-				break;
+			case "click": Input.Press(); Wait(1 / 60f); break;
 			case "wait": Wait(float.Parse(words[^1], CultureInfo.InvariantCulture)); break;
 			case "menu":
 				foreach (var b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
@@ -169,6 +166,7 @@ public static class Program
 		sounds.clips = Named<AudioClip>("sneeze", 3);
 		sounds.hitClip = Named<AudioClip>("hit", 2);
 		sounds.avoidClip = Named<AudioClip>("avoid", 2);
+		sounds.mlgClips = Named<AudioClip>("mlg", 1);
 		var songs = Add<SoundControl>();
 		songs.songPlayer = Add<AudioSource>();
 		songs.basicSong = songs.songPlayer.clip = new AudioClip { name = "song" };
@@ -204,6 +202,7 @@ public static class Program
 		box.size = new(1, 2, 0);
 		human.particleOrigin = Go("Nose", g.transform, 0.4f, 1.6f).transform;
 		human.mlgGlasses = Go("Glasses", g.transform);
+		human.mlgGlasses.SetActive(false);
 		var creator = human.creator = g.AddComponent<HumanCreator>();
 		creator.headTarget = Add<SpriteRenderer>(g.transform);
 		creator.shirtTarget = Add<SpriteRenderer>(g.transform);
