@@ -10,7 +10,8 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public static List<GameObject> objects = new(), doomed = new();
+		public static List<GameObject> objects = new();
+		internal static List<GameObject> doomed = new();
 		static List<(Component owner, IEnumerator steps, float wake)> routines = new();
 
 		// Runs a coroutine up to its next yield: null waits a frame, WaitForSeconds game time.
