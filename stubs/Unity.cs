@@ -239,13 +239,6 @@ namespace UnityEngine
 
 	public struct Color { public float a; }
 
-	public struct LayerMask
-	{
-		int value;
-		public static implicit operator LayerMask(int value) => new() { value = value };
-		public static implicit operator int(LayerMask mask) => mask.value;
-	}
-
 	public static class Mathf
 	{
 		public static float Abs(float f) => Math.Abs(f);

@@ -194,7 +194,7 @@ public class Gameplay : MonoBehaviour {
 	
 		Vector3 newHumanPos = currentHuman.transform.position + Vector3.right * randomDistance;
 		
-		GameObject newHuman = (GameObject)Instantiate(humanPrefab, newHumanPos, Quaternion.identity);
+		GameObject newHuman = Instantiate(humanPrefab, newHumanPos, Quaternion.identity);
 		
 		newHuman.transform.parent = characterTarget;
 		currentTarget = newHuman.GetComponent<Human>();

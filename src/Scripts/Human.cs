@@ -72,7 +72,7 @@ public class Human : MonoBehaviour {
 
 	void DelayedChange ()
 	{
-		LayerMask oldHumanLayer = 8;
+		int oldHumanLayer = 8;
 		gameObject.layer = oldHumanLayer;
 	}
 }
