@@ -8,17 +8,17 @@ public class CloudsController : MonoBehaviour {
 
 	private void OnEnable()
     {
-        LoopCLouds1();
+        LoopClouds1();
         LoopClouds2();
     }
 
-    void LoopCLouds1()
+    void LoopClouds1()
     {
         clouds1.DOLocalMoveX(-60f, 0.2f).SetSpeedBased().SetEase(Ease.Linear).OnComplete(
         () =>
         {
             clouds1.position = new Vector3(60f, 8.7f, 0f);
-            LoopCLouds1();
+            LoopClouds1();
         }).Play();
     }
 

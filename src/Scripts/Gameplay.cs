@@ -29,7 +29,7 @@ public class Gameplay : MonoBehaviour {
 	Human currentTarget;
 	float currentSepDistance;
 	public static bool gotHitNow;
-	bool alredyBegan;
+	bool alreadyBegan;
 
 	float oldSpawnDistance;
 	public float minSpawnDistance = 7f;
@@ -57,11 +57,11 @@ public class Gameplay : MonoBehaviour {
 
 	public void InitializeGame()
 	{
-		if(!alredyBegan)
+		if(!alreadyBegan)
 		{
 			SpawnNextHuman();
 			camControl.InitializeCamera(0.6f);
-			alredyBegan = true;
+			alreadyBegan = true;
 		} else
 		{
 			PrepareSneeze();

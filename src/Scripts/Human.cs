@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Human : MonoBehaviour {
 
-	bool isCurrenttlyPlayer = false;
+	bool isCurrentlyPlayer = false;
 	public Transform particleOrigin;
 	Animator myAnimator;
 	public HumanCreator creator;

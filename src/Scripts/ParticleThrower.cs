@@ -34,7 +34,7 @@ public class ParticleThrower : MonoBehaviour {
 
 	Tween currentTween;
 
-	System.Action CurrentSneezingSucceded;
+	System.Action CurrentSneezingSucceeded;
 	System.Action CurrentSneezingFailed;
 	System.Action CurrentHandler;
 
@@ -83,7 +83,7 @@ public class ParticleThrower : MonoBehaviour {
 		currentTween = particleTransform.DORotate(new Vector3(0, 0, maxShootAngle), tweenTime * mod).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear).Play();
 		isSneezing = true;
 
-		CurrentSneezingSucceded = SucceedSneezingRotation;
+		CurrentSneezingSucceeded = SucceedSneezingRotation;
 		CurrentSneezingFailed = FailedSneezingRotation;
 		CurrentHandler = SneezingRotationHandler;
 	}
@@ -116,7 +116,7 @@ public class ParticleThrower : MonoBehaviour {
 		countdownBar.PauseTween(false);
 		float mod = Mathf.Clamp(2f - PointCounter.Instance.currentScore / 5f, 1, 2);
 		currentTween = powerImage.DOFillAmount(1.4f, powerFillTime * mod).SetEase(Ease.InSine).SetLoops(-1, LoopType.Yoyo).Play();
-		CurrentSneezingSucceded = SucceededSneezingPower;
+		CurrentSneezingSucceeded = SucceededSneezingPower;
 		CurrentSneezingFailed = FailedSneezingPower;
 		CurrentHandler = SneezingPowerHandler;
 	}
